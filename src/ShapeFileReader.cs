@@ -1,0 +1,673 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Collections.Generic;
+using System.Resources;
+using System.Text;
+using System.Drawing;
+
+using ShapeFileReader.Properties;
+using Teltatro;
+
+namespace ShapeFileReader
+{
+    public class ShapeFileReader
+    {
+        private string FileName;
+        private BinaryReader binaryReader = null;
+        private ShapeFileHeader FileHeader = null;
+        private int blockIdx = 0;
+
+        #region Constructors
+
+        public ShapeFileReader(string FileName)
+        {
+            this.FileName = FileName;
+
+            this.binaryReader = new BinaryReader(File.Open(FileName, FileMode.Open), Encoding.Default);
+            this.blockIdx = 0;
+
+        }
+
+        #endregion
+
+        #region Read basic types
+
+        public uint ReadIntByteOrder1()
+        {
+   
+            byte[] intBuf = binaryReader.ReadBytes(4);
+            uint myint = BitConverter.ToUInt32(intBuf, 0);
+            uint int32 = JSystem.ReverseBytes(myint);
+
+            return int32;
+        }
+
+        public uint ReadIntByteOrder2()
+        {
+            byte[] intBuf = binaryReader.ReadBytes(4);        
+            uint int32 = BitConverter.ToUInt32(intBuf, 0);
+            
+            return int32;
+        }
+
+        #endregion
+
+        public bool EOF()
+        {
+            bool eof = binaryReader.BaseStream.Position >= binaryReader.BaseStream.Length;
+            return eof;
+        }
+
+        private uint CheckCount(uint count, int bytesPerItem)
+        {
+            long remaining = binaryReader.BaseStream.Length - binaryReader.BaseStream.Position;
+            if (count > int.MaxValue || (long)count * bytesPerItem > remaining)
+                throw new Exception("Count " + count.ToString() + " exceeds the remaining data in the file");
+            return count;
+        }
+
+        public ShapeFileContentType Int2ShaptTpye(uint iShapeType)
+        {
+            switch (iShapeType)
+            {
+                case 0:
+                    return ShapeFileContentType.NullShape;
+                case 1:
+                    return ShapeFileContentType.Point;
+                case 3:
+                    return ShapeFileContentType.PolyLine;
+                case 5:
+                    return ShapeFileContentType.Polygon;
+                case 8:
+                    return ShapeFileContentType.MultiPoint;
+
+                case 11:
+                    return ShapeFileContentType.PointZ;
+                case 13:
+                    return ShapeFileContentType.PolyLineZ;
+                case 15:
+                    return ShapeFileContentType.PolygonZ;
+                case 18:
+                    return ShapeFileContentType.MultiPointZ;
+
+                case 21:
+                    return ShapeFileContentType.PointM;
+                case 23:
+                    return ShapeFileContentType.PolyLineM;
+                case 25:
+                    return ShapeFileContentType.PolygonM;
+                case 28:
+                    return ShapeFileContentType.MultiPointM;
+
+                case 31:
+                    return ShapeFileContentType.MultiPatch;
+
+
+                default :
+                    throw new Exception("ShapeFileID " + iShapeType.ToString() + " unknown in ReadFileHeader()");
+            }
+        }
+
+        #region Read specific parts of the file
+
+        public ShapeFileHeader ReadFileHeader()
+        {
+            ShapeFileHeader header = new ShapeFileHeader();
+
+            // File Header
+            header.FileCode = ReadIntByteOrder1(); // enforced to big endian
+            this.binaryReader.ReadBytes(20);    // Unused bytes - thrown away
+            header.FileLength = ReadIntByteOrder1() ; //2 bytes are 16-bit word
+            header.Version = ReadIntByteOrder2();
+            uint iShapeType               = ReadIntByteOrder2();
+            header.ShapeType = Int2ShaptTpye(iShapeType);
+            // Thrown away unused bytes
+            // (4)Doubles xmin, ymin, xmax, ymax; (2)Doubles zmin, zmax; (2)Doubles mmin, mmax
+            this.binaryReader.ReadBytes(64); 
+           
+            return header;
+        }
+
+        public ShapeRecordHeader ReadRecordHeader()
+        {
+            ShapeRecordHeader header = new ShapeRecordHeader();
+            header.RecordNumber = ReadIntByteOrder1() ;
+            header.ContentLength = ReadIntByteOrder1() * 2 ;
+            return header;
+        }
+
+        
+        public IndexFileRecordHeader ReadIndexRecordHeader()
+        {
+            IndexFileRecordHeader header = new IndexFileRecordHeader();
+            header.Offset = ReadIntByteOrder1() ;
+            header.ContentLength = ReadIntByteOrder1() * 2;
+            return header;
+        }
+
+        #endregion
+
+        public void ParseIndexFile()
+        {
+            ShapeFileHeader FileHeader = this.ReadFileHeader();
+            FileHeader.ShowReport();
+
+            IndexFileRecordHeader RecordHeader = null; 
+
+            RecordHeader = ReadIndexRecordHeader();
+            RecordHeader.ShowReport();
+
+        }
+
+        public object ParseShapeFile()
+        {
+            FileHeader = this.ReadFileHeader();
+
+            switch (FileHeader.ShapeType)
+            {
+
+                case ShapeFileContentType.Point:
+                    List<ShapeFilePoint> Points = ParsePointFile();
+                    return Points;
+
+                case ShapeFileContentType.PointZ:
+                    List<ShapeFilePointZ> PointsZ = ParsePointZFile();
+                    return PointsZ;
+
+                case ShapeFileContentType.Polygon:
+                    List<ShapeFilePolygon> Polygons = ParsePolygonFile();
+                    return Polygons;
+
+                case ShapeFileContentType.PolygonZ:
+                    List<ShapeFilePolygonZ> PolygonsZ = ParsePolygonZFile();
+                    return PolygonsZ;
+
+                case ShapeFileContentType.PolyLine:
+                    List<ShapeFilePolyLine> PolyLines = ParsePolyLineFile();
+                    return PolyLines;
+
+
+                case ShapeFileContentType.MultiPoint:
+                    break;
+            }
+
+            return null;
+        }
+
+        public List<ShapeFilePolygon> ParsePolygonFile()
+        {
+            List<ShapeFilePolygon> PolygonRecords = new List<ShapeFilePolygon>();
+
+            do
+            {
+                ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
+                ShapeFilePolygon PolygonRecord = ReadPolygonRecord();
+
+                PolygonRecords.Add(PolygonRecord);
+            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+   
+            return PolygonRecords;
+        }
+
+
+        #region ParseShapeZFile, ParsePolygonZFile
+        public List<ShapeFilePolygonZ> ParsePolygonZFile()
+        {
+            List<ShapeFilePolygonZ> PolygonZRecords = new List<ShapeFilePolygonZ>();
+
+            do
+            {
+                ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
+                ShapeFilePolygonZ PolygonZRecord = ReadPolygonZRecord();
+
+                PolygonZRecords.Add(PolygonZRecord);
+            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+
+            return PolygonZRecords;
+        }
+        #endregion
+
+
+        public List<ShapeFilePolyLine> ParsePolyLineFile()
+        {
+            List<ShapeFilePolyLine> PolyLineRecords = new List<ShapeFilePolyLine>();
+
+            do
+            {
+                ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
+                ShapeFilePolyLine PolyLineRecord = ReadPolyLineRecord();
+
+                PolyLineRecords.Add(PolyLineRecord);
+            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+
+            return PolyLineRecords;
+        }
+
+        #region ParseShapePointFile, ParsePointZFile
+        public List<ShapeFilePoint> ParsePointFile()
+        {
+            List<ShapeFilePoint> PointRecords = new List<ShapeFilePoint>();
+
+            do
+            {
+                ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
+                ShapeFilePoint PointRecord = ReadPointRecord();
+
+                PointRecords.Add(PointRecord);
+            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+
+            return PointRecords;
+        }
+
+        public List<ShapeFilePointZ> ParsePointZFile()
+        {
+            List<ShapeFilePointZ> PointZRecords = new List<ShapeFilePointZ>();
+
+            do
+            {
+                ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
+                ShapeFilePointZ PointZRecord = ReadPointZRecord();
+
+                PointZRecords.Add(PointZRecord);
+            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+
+            return PointZRecords;
+        }
+        #endregion
+
+
+        public void ReadNullShapeRecord()
+        {
+            ShapeFilePolygon PolygonRecord = new ShapeFilePolygon();
+            uint iShapeType = ReadIntByteOrder2();
+            if (Int2ShaptTpye(iShapeType) != ShapeFileContentType.NullShape)
+                throw new Exception("Record is not NullShape. " + Int2ShaptTpye(iShapeType).ToString()+ " found");
+
+        }
+
+
+        #region Read points
+        /// <summary>
+        /// Reads the next Point record, skipping null shapes; throws if another record type is found.
+        /// </summary>
+        public ShapeFilePoint ReadPointRecord()
+        {
+            ShapeFilePoint PointRecord = new ShapeFilePoint();
+
+            ShapeFileContentType mShapeType = ShapeFileContentType.NullShape;
+            uint iShapeType;
+            do
+            {
+                iShapeType = ReadIntByteOrder2();
+                mShapeType = Int2ShaptTpye(iShapeType);
+                if (EOF()) return PointRecord;
+            } while (mShapeType == ShapeFileContentType.NullShape);
+
+            if (mShapeType != ShapeFileContentType.Point)
+                throw new Exception("Record is not Point. " + mShapeType.ToString() + " found");
+
+            PointRecord.X = binaryReader.ReadDouble();
+            PointRecord.Y = binaryReader.ReadDouble();
+
+            return PointRecord;
+        }
+
+
+        /// <summary>
+        /// Reads the next PointZ record, skipping null shapes; throws if another record type is found.
+        /// </summary>
+        public ShapeFilePointZ ReadPointZRecord()
+        {
+            ShapeFilePointZ PointRecord = new ShapeFilePointZ();
+
+            ShapeFileContentType mShapeType = ShapeFileContentType.NullShape;
+            uint iShapeType;
+            do
+            {
+                iShapeType = ReadIntByteOrder2();
+                mShapeType = Int2ShaptTpye(iShapeType);
+                if (EOF()) return PointRecord;
+            } while (mShapeType == ShapeFileContentType.NullShape);
+
+            if (mShapeType != ShapeFileContentType.PointZ)
+                throw new Exception("Record is not PointZ. " + mShapeType.ToString() + " found");
+
+            PointRecord.X = binaryReader.ReadDouble();
+            PointRecord.Y = binaryReader.ReadDouble();
+            PointRecord.Z = binaryReader.ReadDouble();
+            PointRecord.M = binaryReader.ReadDouble();
+
+            return PointRecord;
+        }
+        #endregion
+
+        #region Read polylines
+        /// <summary>
+        /// Reads the next PolyLine record, skipping null shapes; throws if another record type is found.
+        /// </summary>
+        public ShapeFilePolyLine ReadPolyLineRecord()
+        {
+            ShapeFilePolyLine PolyLineRecord = new ShapeFilePolyLine();
+
+            ShapeFileContentType mShapeType = ShapeFileContentType.NullShape;
+            uint iShapeType;
+            do
+            {
+                iShapeType = ReadIntByteOrder2();
+                mShapeType = Int2ShaptTpye(iShapeType);
+                if (EOF()) return PolyLineRecord;
+            } while (mShapeType == ShapeFileContentType.NullShape);
+
+            if (mShapeType != ShapeFileContentType.PolyLine)
+                throw new Exception("Record is not PolyLine. " + mShapeType.ToString() + " found");
+
+            // box
+            double Xmin = this.binaryReader.ReadDouble();
+            double Ymin = this.binaryReader.ReadDouble();
+            double Xmax = this.binaryReader.ReadDouble();
+            double Ymax = this.binaryReader.ReadDouble();
+            uint NumberOfParts = CheckCount(ReadIntByteOrder2(), 4);
+            PolyLineRecord.Parts = (int)NumberOfParts;
+
+            uint NumberOfPoints = ReadIntByteOrder2();
+
+            // Read Parts
+            int[] Parts = new int[PolyLineRecord.Parts];
+     
+            for (int IdxPart = 0; (uint)IdxPart < NumberOfParts; IdxPart++)
+                Parts[IdxPart] = (int)ReadIntByteOrder2();
+
+            // read points
+            ShapeFilePolyLinePart CurrentPart = null;
+            int IdxCurrPart = 0;
+            for (int IdxPt = 0; (uint)IdxPt < NumberOfPoints; IdxPt++)
+            {
+                if ((IdxCurrPart < Parts.Length) && (IdxPt == Parts[IdxCurrPart]))
+                {
+                    if (CurrentPart != null)
+                    {
+                        PolyLineRecord.Rings.Add(CurrentPart);
+                    }
+
+                    CurrentPart = new ShapeFilePolyLinePart();
+                    IdxCurrPart++;
+                }
+
+                double X = this.binaryReader.ReadDouble();
+                double Y = this.binaryReader.ReadDouble();
+                CurrentPart.Points.Add(new JdPoint2D(X, Y));
+            }
+            PolyLineRecord.Rings.Add(CurrentPart);
+
+            return PolyLineRecord;
+        }
+        #endregion
+
+        #region Read polygons
+        /// <summary>
+        /// Reads the next Polygon record, skipping null shapes; throws if another record type is found.
+        /// </summary>
+        public ShapeFilePolygon ReadPolygonRecord()
+        {
+            ShapeFilePolygon PolygonRecord = new ShapeFilePolygon();
+
+            ShapeFileContentType mShapeType = ShapeFileContentType.NullShape;
+            uint iShapeType;
+            do
+            {
+                iShapeType = ReadIntByteOrder2();
+                mShapeType = Int2ShaptTpye(iShapeType);
+                if (EOF()) return PolygonRecord;
+            } while (mShapeType == ShapeFileContentType.NullShape);
+
+            if (mShapeType != ShapeFileContentType.Polygon)
+                throw new Exception("Record is not Polygon. " + mShapeType.ToString() + " found");
+
+            // box
+            double Xmin = this.binaryReader.ReadDouble();
+            double Ymin = this.binaryReader.ReadDouble();
+            double Xmax = this.binaryReader.ReadDouble();
+            double Ymax = this.binaryReader.ReadDouble();
+            uint NumberOfParts = CheckCount(ReadIntByteOrder2(), 4);
+            PolygonRecord.Parts = (int) NumberOfParts;
+
+            uint NumberOfPoints = ReadIntByteOrder2();
+
+            // Read Parts
+            int[] Parts = new int[PolygonRecord.Parts];
+     
+            for (int IdxPart = 0; (uint)IdxPart < NumberOfParts; IdxPart++)
+                Parts[IdxPart] = (int)ReadIntByteOrder2();
+
+            // read points
+            ShapeFilePolygonRing CurrentPart = null;
+            int IdxCurrPart = 0;
+            for (int IdxPt = 0; (uint)IdxPt < NumberOfPoints; IdxPt++)
+            {
+                if ((IdxCurrPart < Parts.Length) && (IdxPt == Parts[IdxCurrPart]))
+                {
+                    if (CurrentPart != null)
+                    {
+                        PolygonRecord.Rings.Add(CurrentPart);
+                    }
+
+                    CurrentPart = new ShapeFilePolygonRing();
+                    IdxCurrPart++;
+                }
+
+                double X = this.binaryReader.ReadDouble();
+                double Y = this.binaryReader.ReadDouble();
+                CurrentPart.Points.Add(new JdPoint2D(X, Y));
+            }
+            PolygonRecord.Rings.Add(CurrentPart);
+
+            return PolygonRecord;
+        }
+        #endregion
+
+        #region Read Z and M polygons
+
+        /// <summary>
+        /// Reads the next PolygonZ record, skipping null shapes; throws if another record type is found.
+        /// </summary>
+        public ShapeFilePolygonZ ReadPolygonZRecord()
+        {
+            ShapeFilePolygonZ PolygonZRecord = new ShapeFilePolygonZ();
+         
+            ShapeFileContentType mShapeType = ShapeFileContentType.NullShape;
+            uint iShapeType;
+            do
+            {
+                iShapeType = ReadIntByteOrder2();
+                mShapeType = Int2ShaptTpye(iShapeType);
+                if (EOF()) return PolygonZRecord;
+            } while (mShapeType == ShapeFileContentType.NullShape);
+
+            if (mShapeType != ShapeFileContentType.PolygonZ)
+                throw new Exception("Record is not PolygonZ. " + mShapeType.ToString() + " found");
+            
+            // box
+            double Xmin = this.binaryReader.ReadDouble();
+            double Ymin = this.binaryReader.ReadDouble();
+            double Xmax = this.binaryReader.ReadDouble();
+            double Ymax = this.binaryReader.ReadDouble();
+            uint NumberOfParts = CheckCount(ReadIntByteOrder2(), 4);
+            PolygonZRecord.Parts = (int)NumberOfParts;
+
+            uint NumberOfPoints = ReadIntByteOrder2();
+
+            // Read Parts
+            int[] Parts = new int[PolygonZRecord.Parts];
+     
+            for (int IdxPart = 0; (uint)IdxPart < NumberOfParts; IdxPart++)
+                Parts[IdxPart] = (int)ReadIntByteOrder2();
+
+            // read points
+            ShapeFilePolygonZRing CurrentPart = null;
+            int IdxCurrPart = 0;
+            for(int IdxPt=0; (uint)IdxPt<NumberOfPoints; IdxPt++)
+            {
+                if ((IdxCurrPart < Parts.Length) && (IdxPt == Parts[IdxCurrPart]))
+                {
+                    if (CurrentPart != null)
+                    {
+                        PolygonZRecord.Rings.Add(CurrentPart);
+                    }
+
+                    CurrentPart = new ShapeFilePolygonZRing();
+                    IdxCurrPart++;
+                }
+
+                double X = this.binaryReader.ReadDouble();
+                double Y = this.binaryReader.ReadDouble();
+                CurrentPart.Points.Add(new JdPoint2D(X, Y));
+            }
+            PolygonZRecord.Rings.Add(CurrentPart);
+
+            double Zmin = this.binaryReader.ReadDouble();
+            double Zmax = this.binaryReader.ReadDouble();
+
+            for (int IdxPt = 0; (uint)IdxPt < NumberOfPoints; IdxPt++)
+            {
+                double Z = this.binaryReader.ReadDouble();
+            }
+
+            return PolygonZRecord;
+        }
+        #endregion
+    }
+
+    #region Shape File structures
+
+    public enum ShapeFileContentType
+    {
+        NullShape = 0,
+        Point = 1,
+        MultiPoint = 2,
+        PolyLine = 3,
+        Polygon = 4,
+        PointM=5,
+        MultiPointM=6,
+        PolyLineM=7,
+        PolygonM=8,
+        PointZ=9,
+        MultiPointZ=10,
+        PolyLineZ=11,
+        PolygonZ=12,
+        MultiPatch=13
+    }
+
+
+    public class ShapeFileHeader
+    {
+        public uint FileCode;
+        public uint FileLength;
+        public uint Version;
+        public ShapeFileContentType ShapeType;
+
+        public void ShowReport()
+        {
+            string msg = "";
+            msg += "FileCode: "   + this.FileCode + Environment.NewLine;
+            msg += "FileLength: " + this.FileLength + Environment.NewLine;
+            msg += "Version: "    + this.Version + Environment.NewLine;
+            msg += "ShapeType: "  + this.ShapeType + Environment.NewLine;
+
+            MessageBox.Show(msg);
+        }
+    }
+
+
+    public class ShapeRecordHeader
+    {
+        public uint RecordNumber;
+        public uint ContentLength;
+
+        public void ShowReport()
+        {
+            MessageBox.Show("RecordNumber: "   + this.RecordNumber + Environment.NewLine +
+                            "ContentLength: " + this.ContentLength);
+        }
+    }
+
+
+    public class IndexFileRecordHeader
+    {
+        public uint Offset;
+        public uint ContentLength;
+
+        public void ShowReport()
+        {
+            MessageBox.Show("Offset: "   + this.Offset + Environment.NewLine +
+                            "ContentLength: " + this.ContentLength);
+        }
+    }
+    #endregion
+
+
+
+    #region Polylines
+    public class ShapeFilePolyLine
+    {
+        public int Parts = -1;
+        public List<ShapeFilePolyLinePart> Rings = new List<ShapeFilePolyLinePart>();
+    }
+
+
+    public class ShapeFilePolyLinePart
+    {
+        public List<JdPoint2D> Points = new List<JdPoint2D>();
+    }
+    #endregion
+
+    #region Polygons
+    public class ShapeFilePolygon
+    {
+        public int Parts = -1;
+        public List<ShapeFilePolygonRing> Rings = new List<ShapeFilePolygonRing>();
+    }
+
+
+    public class ShapeFilePolygonRing
+    {
+        public List<JdPoint2D> Points = new List<JdPoint2D>();
+    }
+    #endregion
+
+    #region PolygonZ
+
+
+    public class ShapeFilePolygonZ
+    {
+        public int Parts = -1;
+        public List<ShapeFilePolygonZRing> Rings = new List<ShapeFilePolygonZRing>();
+    }
+
+    public class ShapeFilePolygonZRing
+    {
+        public List<JdPoint2D> Points = new List<JdPoint2D>();
+    }
+
+    #endregion
+
+    #region Point
+
+   
+    public class ShapeFilePoint
+    {
+        public double X;
+        public double Y;
+    }
+
+
+    public class ShapeFilePointZ
+    {
+        public double X;
+        public double Y;
+        public double Z;
+        public double M;
+    }
+
+    #endregion
+}
