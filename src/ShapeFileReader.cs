@@ -302,6 +302,7 @@ namespace ShapeFileReader
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
                 if (EOF()) return PointRecord;
+                if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
             if (mShapeType != ShapeFileContentType.Point)
@@ -328,6 +329,7 @@ namespace ShapeFileReader
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
                 if (EOF()) return PointRecord;
+                if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
             if (mShapeType != ShapeFileContentType.PointZ)
@@ -357,6 +359,7 @@ namespace ShapeFileReader
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
                 if (EOF()) return PolyLineRecord;
+                if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
             if (mShapeType != ShapeFileContentType.PolyLine)
@@ -419,6 +422,7 @@ namespace ShapeFileReader
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
                 if (EOF()) return PolygonRecord;
+                if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
             if (mShapeType != ShapeFileContentType.Polygon)
@@ -482,6 +486,7 @@ namespace ShapeFileReader
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
                 if (EOF()) return PolygonZRecord;
+                if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
             if (mShapeType != ShapeFileContentType.PolygonZ)
