@@ -140,7 +140,8 @@ namespace ShapeFileReader.Tests
         public void ReadsPolygonZFilePastZValues()
         {
             object[] Z = { 0.0, 5.0, 1.0, 2.0, 3.0, 4.0, 5.0 };
-            List<ShapeFilePolygonZ> Polygons = (List<ShapeFilePolygonZ>)Parse(15, Record(15, TwoParts.Concat(Z).ToArray()), Record(15, TwoParts.Concat(Z).ToArray()));
+            object[] PolygonZ = Record(15, TwoParts.Concat(Z).ToArray());
+            List<ShapeFilePolygonZ> Polygons = (List<ShapeFilePolygonZ>)Parse(15, PolygonZ, PolygonZ);
 
             Assert.Equal(2, Polygons.Count);
             foreach (ShapeFilePolygonZ Polygon in Polygons)
