@@ -17,6 +17,7 @@ namespace ShapeFileReader
         private BinaryReader binaryReader = null;
         private ShapeFileHeader FileHeader = null;
         private int blockIdx = 0;
+        private long RecordEnd = 0;
 
         #region Constructors
 
@@ -24,7 +25,7 @@ namespace ShapeFileReader
         {
             this.FileName = FileName;
 
-            this.binaryReader = new BinaryReader(File.Open(FileName, FileMode.Open), Encoding.Default);
+            this.binaryReader = new BinaryReader(File.Open(FileName, FileMode.Open, FileAccess.Read), Encoding.Default);
             this.blockIdx = 0;
 
         }
@@ -134,6 +135,7 @@ namespace ShapeFileReader
             ShapeRecordHeader header = new ShapeRecordHeader();
             header.RecordNumber = ReadIntByteOrder1() ;
             header.ContentLength = ReadIntByteOrder1() * 2 ;
+            this.RecordEnd = this.binaryReader.BaseStream.Position + header.ContentLength;
             return header;
         }
 
@@ -199,13 +201,13 @@ namespace ShapeFileReader
         {
             List<ShapeFilePolygon> PolygonRecords = new List<ShapeFilePolygon>();
 
-            do
+            while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length)
             {
                 ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
                 ShapeFilePolygon PolygonRecord = ReadPolygonRecord();
 
-                PolygonRecords.Add(PolygonRecord);
-            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+                if (PolygonRecord != null) PolygonRecords.Add(PolygonRecord);
+            }
    
             return PolygonRecords;
         }
@@ -216,13 +218,13 @@ namespace ShapeFileReader
         {
             List<ShapeFilePolygonZ> PolygonZRecords = new List<ShapeFilePolygonZ>();
 
-            do
+            while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length)
             {
                 ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
                 ShapeFilePolygonZ PolygonZRecord = ReadPolygonZRecord();
 
-                PolygonZRecords.Add(PolygonZRecord);
-            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+                if (PolygonZRecord != null) PolygonZRecords.Add(PolygonZRecord);
+            }
 
             return PolygonZRecords;
         }
@@ -233,13 +235,13 @@ namespace ShapeFileReader
         {
             List<ShapeFilePolyLine> PolyLineRecords = new List<ShapeFilePolyLine>();
 
-            do
+            while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length)
             {
                 ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
                 ShapeFilePolyLine PolyLineRecord = ReadPolyLineRecord();
 
-                PolyLineRecords.Add(PolyLineRecord);
-            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+                if (PolyLineRecord != null) PolyLineRecords.Add(PolyLineRecord);
+            }
 
             return PolyLineRecords;
         }
@@ -249,13 +251,13 @@ namespace ShapeFileReader
         {
             List<ShapeFilePoint> PointRecords = new List<ShapeFilePoint>();
 
-            do
+            while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length)
             {
                 ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
                 ShapeFilePoint PointRecord = ReadPointRecord();
 
-                PointRecords.Add(PointRecord);
-            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+                if (PointRecord != null) PointRecords.Add(PointRecord);
+            }
 
             return PointRecords;
         }
@@ -264,13 +266,13 @@ namespace ShapeFileReader
         {
             List<ShapeFilePointZ> PointZRecords = new List<ShapeFilePointZ>();
 
-            do
+            while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length)
             {
                 ShapeRecordHeader RecordHeader = this.ReadRecordHeader();
                 ShapeFilePointZ PointZRecord = ReadPointZRecord();
 
-                PointZRecords.Add(PointZRecord);
-            } while (this.binaryReader.BaseStream.Position < this.binaryReader.BaseStream.Length);
+                if (PointZRecord != null) PointZRecords.Add(PointZRecord);
+            }
 
             return PointZRecords;
         }
@@ -289,7 +291,7 @@ namespace ShapeFileReader
 
         #region Read points
         /// <summary>
-        /// Reads the next Point record, skipping null shapes; throws if another record type is found.
+        /// Reads the next Point record, skipping null shapes (null when only null shapes are left); throws if another record type is found.
         /// </summary>
         public ShapeFilePoint ReadPointRecord()
         {
@@ -301,7 +303,7 @@ namespace ShapeFileReader
             {
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
-                if (EOF()) return PointRecord;
+                if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
@@ -316,7 +318,7 @@ namespace ShapeFileReader
 
 
         /// <summary>
-        /// Reads the next PointZ record, skipping null shapes; throws if another record type is found.
+        /// Reads the next PointZ record, skipping null shapes (null when only null shapes are left); throws if another record type is found.
         /// </summary>
         public ShapeFilePointZ ReadPointZRecord()
         {
@@ -328,7 +330,7 @@ namespace ShapeFileReader
             {
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
-                if (EOF()) return PointRecord;
+                if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
@@ -346,7 +348,7 @@ namespace ShapeFileReader
 
         #region Read polylines
         /// <summary>
-        /// Reads the next PolyLine record, skipping null shapes; throws if another record type is found.
+        /// Reads the next PolyLine record, skipping null shapes (null when only null shapes are left); throws if another record type is found.
         /// </summary>
         public ShapeFilePolyLine ReadPolyLineRecord()
         {
@@ -358,7 +360,7 @@ namespace ShapeFileReader
             {
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
-                if (EOF()) return PolyLineRecord;
+                if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
@@ -409,7 +411,7 @@ namespace ShapeFileReader
 
         #region Read polygons
         /// <summary>
-        /// Reads the next Polygon record, skipping null shapes; throws if another record type is found.
+        /// Reads the next Polygon record, skipping null shapes (null when only null shapes are left); throws if another record type is found.
         /// </summary>
         public ShapeFilePolygon ReadPolygonRecord()
         {
@@ -421,7 +423,7 @@ namespace ShapeFileReader
             {
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
-                if (EOF()) return PolygonRecord;
+                if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
@@ -473,7 +475,7 @@ namespace ShapeFileReader
         #region Read Z and M polygons
 
         /// <summary>
-        /// Reads the next PolygonZ record, skipping null shapes; throws if another record type is found.
+        /// Reads the next PolygonZ record, skipping null shapes (null when only null shapes are left); throws if another record type is found.
         /// </summary>
         public ShapeFilePolygonZ ReadPolygonZRecord()
         {
@@ -485,7 +487,7 @@ namespace ShapeFileReader
             {
                 iShapeType = ReadIntByteOrder2();
                 mShapeType = Int2ShaptTpye(iShapeType);
-                if (EOF()) return PolygonZRecord;
+                if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
 
@@ -537,6 +539,8 @@ namespace ShapeFileReader
             {
                 double Z = this.binaryReader.ReadDouble();
             }
+            // optional M range and M values: go on at the record's end
+            this.binaryReader.BaseStream.Position = this.RecordEnd;
 
             return PolygonZRecord;
         }

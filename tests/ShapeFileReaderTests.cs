@@ -115,6 +115,7 @@ namespace ShapeFileReader.Tests
             List<ShapeFilePoint> Points = (List<ShapeFilePoint>)Parse(1, new object[] { 1, 1.5, 2.5 }, new object[] { 1, -3.0, 4.0 });
 
             Assert.Equal(new[] { "1.5 2.5", "-3 4" }, Points.Select(Point => Point.X + " " + Point.Y));
+            Assert.Empty((List<ShapeFilePoint>)Parse(1));
         }
 
         [Fact]
@@ -137,13 +138,14 @@ namespace ShapeFileReader.Tests
         }
 
         [Fact]
-        public void ReadsPolygonZFilePastZValues()
+        public void ReadsPolygonZFilePastZAndMValues()
         {
             object[] Z = { 0.0, 5.0, 1.0, 2.0, 3.0, 4.0, 5.0 };
             object[] PolygonZ = Record(15, TwoParts.Concat(Z).ToArray());
-            List<ShapeFilePolygonZ> Polygons = (List<ShapeFilePolygonZ>)Parse(15, PolygonZ, PolygonZ);
+            object[] PolygonZM = Record(15, TwoParts.Concat(Z).Concat(Z).ToArray());
+            List<ShapeFilePolygonZ> Polygons = (List<ShapeFilePolygonZ>)Parse(15, PolygonZ, PolygonZM, PolygonZ);
 
-            Assert.Equal(2, Polygons.Count);
+            Assert.Equal(3, Polygons.Count);
             foreach (ShapeFilePolygonZ Polygon in Polygons)
             {
                 Assert.Equal(2, Polygon.Parts);
