@@ -68,7 +68,7 @@ namespace ShapeFileReader
             return count;
         }
 
-        public ShapeFileContentType Int2ShaptTpye(uint iShapeType)
+        public ShapeFileContentType Int2ShapeType(uint iShapeType)
         {
             switch (iShapeType)
             {
@@ -122,7 +122,7 @@ namespace ShapeFileReader
             header.FileLength = ReadIntByteOrder1() ; //2 bytes are 16-bit word
             header.Version = ReadIntByteOrder2();
             uint iShapeType               = ReadIntByteOrder2();
-            header.ShapeType = Int2ShaptTpye(iShapeType);
+            header.ShapeType = Int2ShapeType(iShapeType);
             // Thrown away unused bytes
             // (4)Doubles xmin, ymin, xmax, ymax; (2)Doubles zmin, zmax; (2)Doubles mmin, mmax
             this.binaryReader.ReadBytes(64); 
@@ -283,8 +283,8 @@ namespace ShapeFileReader
         {
             ShapeFilePolygon PolygonRecord = new ShapeFilePolygon();
             uint iShapeType = ReadIntByteOrder2();
-            if (Int2ShaptTpye(iShapeType) != ShapeFileContentType.NullShape)
-                throw new Exception("Record is not NullShape. " + Int2ShaptTpye(iShapeType).ToString()+ " found");
+            if (Int2ShapeType(iShapeType) != ShapeFileContentType.NullShape)
+                throw new Exception("Record is not NullShape. " + Int2ShapeType(iShapeType).ToString()+ " found");
 
         }
 
@@ -302,7 +302,7 @@ namespace ShapeFileReader
             do
             {
                 iShapeType = ReadIntByteOrder2();
-                mShapeType = Int2ShaptTpye(iShapeType);
+                mShapeType = Int2ShapeType(iShapeType);
                 if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
@@ -329,7 +329,7 @@ namespace ShapeFileReader
             do
             {
                 iShapeType = ReadIntByteOrder2();
-                mShapeType = Int2ShaptTpye(iShapeType);
+                mShapeType = Int2ShapeType(iShapeType);
                 if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
@@ -359,7 +359,7 @@ namespace ShapeFileReader
             do
             {
                 iShapeType = ReadIntByteOrder2();
-                mShapeType = Int2ShaptTpye(iShapeType);
+                mShapeType = Int2ShapeType(iShapeType);
                 if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
@@ -422,7 +422,7 @@ namespace ShapeFileReader
             do
             {
                 iShapeType = ReadIntByteOrder2();
-                mShapeType = Int2ShaptTpye(iShapeType);
+                mShapeType = Int2ShapeType(iShapeType);
                 if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
@@ -486,7 +486,7 @@ namespace ShapeFileReader
             do
             {
                 iShapeType = ReadIntByteOrder2();
-                mShapeType = Int2ShaptTpye(iShapeType);
+                mShapeType = Int2ShapeType(iShapeType);
                 if (EOF()) return null;
                 if (mShapeType == ShapeFileContentType.NullShape) this.ReadRecordHeader();
             } while (mShapeType == ShapeFileContentType.NullShape);
