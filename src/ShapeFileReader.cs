@@ -38,26 +38,20 @@ namespace ShapeFileReader
         {
    
             byte[] intBuf = binaryReader.ReadBytes(4);
-            uint myint = BitConverter.ToUInt32(intBuf, 0);
-            uint int32 = JSystem.ReverseBytes(myint);
-
-            return int32;
+            return JSystem.ReverseBytes(BitConverter.ToUInt32(intBuf, 0));
         }
 
         public uint ReadIntByteOrder2()
         {
             byte[] intBuf = binaryReader.ReadBytes(4);        
-            uint int32 = BitConverter.ToUInt32(intBuf, 0);
-            
-            return int32;
+            return BitConverter.ToUInt32(intBuf, 0);
         }
 
         #endregion
 
         public bool EOF()
         {
-            bool eof = binaryReader.BaseStream.Position >= binaryReader.BaseStream.Length;
-            return eof;
+            return binaryReader.BaseStream.Position >= binaryReader.BaseStream.Length;
         }
 
         private uint CheckCount(uint count, int bytesPerItem)
@@ -155,9 +149,7 @@ namespace ShapeFileReader
             ShapeFileHeader FileHeader = this.ReadFileHeader();
             FileHeader.ShowReport();
 
-            IndexFileRecordHeader RecordHeader = null; 
-
-            RecordHeader = ReadIndexRecordHeader();
+            IndexFileRecordHeader RecordHeader = ReadIndexRecordHeader();
             RecordHeader.ShowReport();
 
         }
@@ -170,24 +162,19 @@ namespace ShapeFileReader
             {
 
                 case ShapeFileContentType.Point:
-                    List<ShapeFilePoint> Points = ParsePointFile();
-                    return Points;
+                    return ParsePointFile();
 
                 case ShapeFileContentType.PointZ:
-                    List<ShapeFilePointZ> PointsZ = ParsePointZFile();
-                    return PointsZ;
+                    return ParsePointZFile();
 
                 case ShapeFileContentType.Polygon:
-                    List<ShapeFilePolygon> Polygons = ParsePolygonFile();
-                    return Polygons;
+                    return ParsePolygonFile();
 
                 case ShapeFileContentType.PolygonZ:
-                    List<ShapeFilePolygonZ> PolygonsZ = ParsePolygonZFile();
-                    return PolygonsZ;
+                    return ParsePolygonZFile();
 
                 case ShapeFileContentType.PolyLine:
-                    List<ShapeFilePolyLine> PolyLines = ParsePolyLineFile();
-                    return PolyLines;
+                    return ParsePolyLineFile();
 
 
                 case ShapeFileContentType.MultiPoint:
@@ -281,7 +268,6 @@ namespace ShapeFileReader
 
         public void ReadNullShapeRecord()
         {
-            ShapeFilePolygon PolygonRecord = new ShapeFilePolygon();
             uint iShapeType = ReadIntByteOrder2();
             if (Int2ShapeType(iShapeType) != ShapeFileContentType.NullShape)
                 throw new Exception("Record is not NullShape. " + Int2ShapeType(iShapeType).ToString()+ " found");
@@ -380,13 +366,13 @@ namespace ShapeFileReader
             // Read Parts
             int[] Parts = new int[PolyLineRecord.Parts];
      
-            for (int IdxPart = 0; (uint)IdxPart < NumberOfParts; IdxPart++)
+            for (int IdxPart = 0; IdxPart < NumberOfParts; IdxPart++)
                 Parts[IdxPart] = (int)ReadIntByteOrder2();
 
             // read points
             ShapeFilePolyLinePart CurrentPart = null;
             int IdxCurrPart = 0;
-            for (int IdxPt = 0; (uint)IdxPt < NumberOfPoints; IdxPt++)
+            for (int IdxPt = 0; IdxPt < NumberOfPoints; IdxPt++)
             {
                 if ((IdxCurrPart < Parts.Length) && (IdxPt == Parts[IdxCurrPart]))
                 {
@@ -443,13 +429,13 @@ namespace ShapeFileReader
             // Read Parts
             int[] Parts = new int[PolygonRecord.Parts];
      
-            for (int IdxPart = 0; (uint)IdxPart < NumberOfParts; IdxPart++)
+            for (int IdxPart = 0; IdxPart < NumberOfParts; IdxPart++)
                 Parts[IdxPart] = (int)ReadIntByteOrder2();
 
             // read points
             ShapeFilePolygonRing CurrentPart = null;
             int IdxCurrPart = 0;
-            for (int IdxPt = 0; (uint)IdxPt < NumberOfPoints; IdxPt++)
+            for (int IdxPt = 0; IdxPt < NumberOfPoints; IdxPt++)
             {
                 if ((IdxCurrPart < Parts.Length) && (IdxPt == Parts[IdxCurrPart]))
                 {
@@ -507,13 +493,13 @@ namespace ShapeFileReader
             // Read Parts
             int[] Parts = new int[PolygonZRecord.Parts];
      
-            for (int IdxPart = 0; (uint)IdxPart < NumberOfParts; IdxPart++)
+            for (int IdxPart = 0; IdxPart < NumberOfParts; IdxPart++)
                 Parts[IdxPart] = (int)ReadIntByteOrder2();
 
             // read points
             ShapeFilePolygonZRing CurrentPart = null;
             int IdxCurrPart = 0;
-            for(int IdxPt=0; (uint)IdxPt<NumberOfPoints; IdxPt++)
+            for(int IdxPt=0; IdxPt<NumberOfPoints; IdxPt++)
             {
                 if ((IdxCurrPart < Parts.Length) && (IdxPt == Parts[IdxCurrPart]))
                 {
@@ -535,7 +521,7 @@ namespace ShapeFileReader
             double Zmin = this.binaryReader.ReadDouble();
             double Zmax = this.binaryReader.ReadDouble();
 
-            for (int IdxPt = 0; (uint)IdxPt < NumberOfPoints; IdxPt++)
+            for (int IdxPt = 0; IdxPt < NumberOfPoints; IdxPt++)
             {
                 double Z = this.binaryReader.ReadDouble();
             }
